@@ -41,11 +41,13 @@ internal partial class Module1
 	[System.Runtime.CompilerServices.FixedAddressValueType]
 	internal static h handleCookie;
 
+	// The exit lists hold delegate*<void> entries in void** slots: Mono cannot compile a method
+	// that uses the type delegate*<void>*.
 	[System.Runtime.CompilerServices.FixedAddressValueType]
-	internal unsafe static delegate*<void> * __onexitbegin_app_domain;
+	internal unsafe static void** __onexitbegin_app_domain;
 
 	[System.Runtime.CompilerServices.FixedAddressValueType]
-	internal unsafe static delegate*<void> * __onexitend_app_domain;
+	internal unsafe static void** __onexitend_app_domain;
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -53,7 +55,7 @@ internal partial class Module1
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#670", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#670", SetLastError = true)]
 	public extern static void _amsg_exit(int exitCode);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -67,82 +69,57 @@ internal partial class Module1
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#901", SetLastError = true)]
-	public static extern void ThrowModuleLoadException(string message, Exception innerException);
-
-	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#902", SetLastError = true)]
-	public static extern void ThrowModuleLoadException(string message);
-
-	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#903", SetLastError = true)]
-	public static extern void ThrowLoadFailure();
-
-	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#904", SetLastError = true)]
-	public extern static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException);
-
-	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#908", SetLastError = true)]
-	public extern static void RegisterModuleUninitializer(EventHandler handler);
-
-	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_cexit", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_cexit", SetLastError = true)]
 	public extern static void _cexit();
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "terminate", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "terminate", SetLastError = true)]
 	public extern static void terminate();
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#302", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#302", SetLastError = true)]
 	public unsafe extern static int __FrameUnwindFilter(_EXCEPTION_POINTERS* exceptionPointers);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3399", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3399", SetLastError = true)]
 	public unsafe static extern n* ConstructString(n* target);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3400", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3400", SetLastError = true)]
 	public unsafe static extern n* ConstructString(n* target, char* text);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3403", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3403", SetLastError = true)]
 	public unsafe static extern void DestroyString(n* target);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3405", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3405", SetLastError = true)]
 	public unsafe static extern n* AssignString(n* target, n* source);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3411", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.ThisCall, EntryPoint = "#3411", SetLastError = true)]
 	public unsafe static extern char* GetStringData(n* target);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#3137", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#3137", SetLastError = true)]
 	public unsafe extern static void FreeMemory(void* memory);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#734", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#734", SetLastError = true)]
 	public unsafe extern static void delete(void* memory);
 
 	[System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#735", SetLastError = true)]
+	[DllImport("crt", CallingConvention = CallingConvention.Cdecl, EntryPoint = "#735", SetLastError = true)]
 	public unsafe static extern void* @new(uint size);
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -449,7 +426,7 @@ internal partial class Module1
 			// Room for 128 bytes holds 32 four-byte function pointers, which is the capacity
 			// recorded below. The list begins empty, with begin equal to end.
 			IntPtr exitList = Marshal.AllocHGlobal(128);
-			bm = (delegate*<void> *)exitList.ToPointer();
+			bm = (void**)exitList.ToPointer();
 			bl = bm;
 			bk = 32u;
 			result = 1;
@@ -464,7 +441,7 @@ internal partial class Module1
 		if (EnsureInitialized() == expected)
 		{
 			IntPtr exitList = Marshal.AllocHGlobal(128);
-			__onexitbegin_app_domain = (delegate*<void> *)exitList.ToPointer();
+			__onexitbegin_app_domain = (void**)exitList.ToPointer();
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			// Unlike _initatexit_m, this returns 1 even when initialization fails. In that case
 			// the list pointers stay unset.

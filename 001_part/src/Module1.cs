@@ -423,9 +423,9 @@ internal partial class Module1
 		int result = 0;
 		if (EnsureInitialized() == expected)
 		{
-			// Room for 128 bytes holds 32 four-byte function pointers, which is the capacity
+			// Room for 32 function pointers, which is the capacity
 			// recorded below. The list begins empty, with begin equal to end.
-			IntPtr exitList = Marshal.AllocHGlobal(128);
+			IntPtr exitList = Marshal.AllocHGlobal(32 * sizeof(void*));
 			bm = (void**)exitList.ToPointer();
 			bl = bm;
 			bk = 32u;
@@ -440,7 +440,7 @@ internal partial class Module1
 		bool expected = true;
 		if (EnsureInitialized() == expected)
 		{
-			IntPtr exitList = Marshal.AllocHGlobal(128);
+			IntPtr exitList = Marshal.AllocHGlobal(32 * sizeof(void*));
 			__onexitbegin_app_domain = (void**)exitList.ToPointer();
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			// Unlike _initatexit_m, this returns 1 even when initialization fails. In that case

@@ -31,13 +31,17 @@ namespace Nautilus.CCPLib
 			PAN = new PrimaryAccountNumber();
 			CountryCode = ExpiryYear = ExpiryMonth = ServiceCode = DiscretionaryData = "";
 			Match match = Regex.Match(track, pattern, RegexOptions.Singleline);
+			if (!match.Success)
+			{
+				return match;
+			}
 			string pan = match.Groups["pan"].Value;
 			string country = pan.StartsWith("59") ? "(?<cc>[0-9]{3})" : "";
 			string missing = Regex.Escape(separator.ToString());
 			Match fields = Regex.Match(match.Groups["rest"].Value,
 				@"\A" + country + "(?:(?<yy>[0-9]{2})(?<mm>[0-9]{2})|" + missing + ")(?:(?<sc>[0-9]{3})|" + missing + @")(?<dd>.*)\z",
 				RegexOptions.Singleline);
-			if (match.Success && fields.Success)
+			if (fields.Success)
 			{
 				PAN.ExtractData(pan);
 				CountryCode = fields.Groups["cc"].Value;

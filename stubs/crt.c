@@ -1,6 +1,6 @@
 /* Stand-in for the Microsoft C/C++ runtime that Module1 imports as "crt": only the entry points
    Module1 calls. The build renames each function to the entry point Module1 gives it (#735 for
-   crt_new and so on, see 001_part/CCPLib.csproj). Memory comes from malloc and free; a wide
+   crt_new and so on, see Nautilus.CCPLib/CCPLib.csproj). Memory comes from malloc and free; a wide
    string keeps its 16-bit characters on the heap, within the 28 bytes of Module1's std.n. */
 #include <stdint.h>
 #include <stdio.h>

@@ -9,7 +9,7 @@ public class CardTests
 	{
 		BankCard card = new BankCard();
 
-		Assert.True(card.ExtractInfo(File.ReadAllText("../../../../002_SimpleSharpTest/example.txt")));
+		Assert.True(card.ExtractInfo(File.ReadAllText("../../../../SimpleSharpTest/example.txt")));
 		Assert.True(card.Track1IsPresent && card.Track2IsPresent && card.Track3IsPresent);
 		Assert.True(card.IATAData.Valid);
 		Assert.Equal("JOHN", card.IATAData.FirstName);

@@ -125,47 +125,20 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsSafeToInitialize()
 	{
-		int dllMainReasonSet;
 		// uint.MaxValue means no reason has been recorded. With no loader reason set,
 		// initialization is always allowed.
-		if ((__native_dllmain_reason == uint.MaxValue))
-		{
-			dllMainReasonSet = 0;
-		}
-		else
-		{
-			dllMainReasonSet = 1;
-		}
-		if (((byte)(dllMainReasonSet)) == 0)
+		if (__native_dllmain_reason == uint.MaxValue)
 		{
 			return true;
-		}
-		int vcclritReasonSet;
-		if ((__native_vcclrit_reason == uint.MaxValue))
-		{
-			vcclritReasonSet = 0;
-		}
-		else
-		{
-			vcclritReasonSet = 1;
 		}
 		// A recorded alternate reason also allows initialization, whatever the loader reason is.
-		if (((byte)(vcclritReasonSet)) != 0)
+		if (__native_vcclrit_reason != uint.MaxValue)
 		{
 			return true;
 		}
-		int outsideAttachDetach;
 		// Otherwise initialization is allowed only outside reasons 0 and 1, which are the detach
 		// and attach calls.
-		if (((((__native_dllmain_reason == 1u)) ? 1 : 0) == 0) && ((((__native_dllmain_reason == 0u)) ? 1 : 0) == 0))
-		{
-			outsideAttachDetach = 1;
-		}
-		else
-		{
-			outsideAttachDetach = 0;
-		}
-		return (((byte)(outsideAttachDetach)) != 0);
+		return __native_dllmain_reason != 1u && __native_dllmain_reason != 0u;
 	}
 
 	internal unsafe static int DomainShutdownCheck(void* cookie)
@@ -178,19 +151,10 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool NeedsNativeInitialization()
 	{
-		int needsInitialization;
 		// Native setup is needed if either condition holds and its own completion flag is still
 		// clear. The second condition also requires the startup state to still be uninitialized,
 		// so an already started runtime is not initialized twice.
-		if ((fm() && !ay) || (fn() && !ba && (__native_startup_state == __enative_startup_state.__uninitialized)))
-		{
-			needsInitialization = 1;
-		}
-		else
-		{
-			needsInitialization = 0;
-		}
-		return (((byte)(needsInitialization)) != 0);
+		return (fm() && !ay) || (fn() && !ba && (__native_startup_state == __enative_startup_state.__uninitialized));
 	}
 
 	internal static void ResetUnloadEventRegistered()
@@ -419,9 +383,8 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool expected = true;
 		int result = 0;
-		if (EnsureInitialized() == expected)
+		if (EnsureInitialized())
 		{
 			// Room for 32 function pointers, which is the capacity
 			// recorded below. The list begins empty, with begin equal to end.
@@ -437,8 +400,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool expected = true;
-		if (EnsureInitialized() == expected)
+		if (EnsureInitialized())
 		{
 			IntPtr exitList = Marshal.AllocHGlobal(32 * sizeof(void*));
 			__onexitbegin_app_domain = (void**)exitList.ToPointer();

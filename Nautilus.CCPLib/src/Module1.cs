@@ -204,7 +204,7 @@ internal partial class Module1
 	internal unsafe static void RegisterUnloadEvents(LanguageSupport* ex)
 	{
 		SetReason((c*)ex, "The C++ module failed to load during registration for the unload events.\n");
-		RegisterModuleUninitializer(new EventHandler(OnDomainUnload));
+		RegisterModuleUninitializer(OnDomainUnload);
 	}
 
 	internal static void InvokeAppExitCallback()
@@ -420,7 +420,7 @@ internal partial class Module1
 		if (handleValue != 0u)
 		{
 			IntPtr handlePtr = new IntPtr(handleValue);
-			return (ValueType)GCHandle.FromIntPtr(handlePtr);
+			return GCHandle.FromIntPtr(handlePtr);
 		}
 		return null;
 	}
@@ -439,8 +439,7 @@ internal partial class Module1
 		// to the method's real entry point.
 		RuntimeMethodHandle methodHandle = moduleHandle.ResolveMethodHandle((int)methodToken);
 		IntPtr functionPointer = methodHandle.GetFunctionPointer();
-		delegate*<void*> result = (delegate*<void*>)functionPointer.ToPointer();
-		return result;
+		return (delegate*<void*>)functionPointer.ToPointer();
 	}
 
 	internal unsafe static void FreeWrapper(BaseWrapper* e)
@@ -454,7 +453,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool AbaExtractInfo(CABATrackFormat* _this, char* text)
 	{
-		string trackText = Marshal.PtrToStringUni((IntPtr)(void*)text);
+		string trackText = Marshal.PtrToStringUni((IntPtr)text);
 		// The managed object's GCHandle is stored as a 32-bit integer four bytes into the native
 		// object, after its first slot; every accessor below reads the same offset, so moving that
 		// field breaks them all.
@@ -514,7 +513,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool BankCardExtractInfo(CBankCard* _this, char* text)
 	{
-		string cardText = Marshal.PtrToStringUni((IntPtr)(void*)text);
+		string cardText = Marshal.PtrToStringUni((IntPtr)text);
 		IntPtr handlePtr = new IntPtr(*(int*)((byte*)_this + 4));
 		GCHandle handle = (GCHandle)handlePtr;
 		return ((BankCard)handle.Target).ExtractInfo(cardText);
@@ -580,7 +579,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IataExtractInfo(CIATATrackFormat* _this, char* text)
 	{
-		string trackText = Marshal.PtrToStringUni((IntPtr)(void*)text);
+		string trackText = Marshal.PtrToStringUni((IntPtr)text);
 		IntPtr handlePtr = new IntPtr(*(int*)((byte*)_this + 4));
 		GCHandle handle = (GCHandle)handlePtr;
 		// A handle that was freed or never allocated makes the cast from IntPtr to GCHandle throw,
@@ -607,7 +606,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool MagCardExtractInfo(CMagCard* _this, char* text)
 	{
-		string cardText = Marshal.PtrToStringUni((IntPtr)(void*)text);
+		string cardText = Marshal.PtrToStringUni((IntPtr)text);
 		IntPtr handlePtr = new IntPtr(*(int*)((byte*)_this + 4));
 		GCHandle handle = (GCHandle)handlePtr;
 		return ((MagCard)handle.Target).ExtractInfo(cardText);
@@ -674,7 +673,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool PanExtractData(CPrimaryAccountNumber* _this, char* text)
 	{
-		string accountText = Marshal.PtrToStringUni((IntPtr)(void*)text);
+		string accountText = Marshal.PtrToStringUni((IntPtr)text);
 		IntPtr handlePtr = new IntPtr(*(int*)((byte*)_this + 4));
 		GCHandle handle = (GCHandle)handlePtr;
 		return ((PrimaryAccountNumber)handle.Target).ExtractData(accountText);
